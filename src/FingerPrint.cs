@@ -342,8 +342,8 @@ public class FingerPrint : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
     /// </summary>
     public void AddActionCommponent()
     {
-        // At most one ActionComponent is added, and none for the Default type.
-        if(!actionComponent && actionType != PrintActionType.Default)
+        // At most one ActionComponent is added, and none for the None type.
+        if(!actionComponent && actionType != PrintActionType.None)
         {
             actionComponent = gameObject.AddComponent<ActionComponent>();
             actionComponent?.SetAction(actionType);

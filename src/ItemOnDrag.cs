@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Passes drags on a list item to the print ScrollRect, so swiping across a print still scrolls the
-/// list. PageView receives begin and end for paging. InitDefault adds this only to prints in
+/// list. PageViewMore receives begin and end for paging. InitDefault adds this only to prints in
 /// WaitBuild.
 /// </summary>
 public class ItemOnDrag : MonoBehaviour, IBeginDragHandler,IDragHandler, IEndDragHandler
@@ -21,7 +21,7 @@ public class ItemOnDrag : MonoBehaviour, IBeginDragHandler,IDragHandler, IEndDra
         if (mScrollRect)
         {
             mScrollRect.OnBeginDrag(eventData);
-            mScrollRect.GetComponent<PageView>()?.OnBeginDrag(eventData);
+            mScrollRect.GetComponent<PageViewMore>()?.OnBeginDrag(eventData);
         }
     }
     public void OnDrag(PointerEventData eventData)
@@ -36,7 +36,7 @@ public class ItemOnDrag : MonoBehaviour, IBeginDragHandler,IDragHandler, IEndDra
         if (mScrollRect)
         {
             mScrollRect.OnEndDrag(eventData);
-            mScrollRect.GetComponent<PageView>()?.OnEndDrag(eventData);
+            mScrollRect.GetComponent<PageViewMore>()?.OnEndDrag(eventData);
         }
     }
 

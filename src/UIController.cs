@@ -61,7 +61,7 @@ public class UIController : MonoBehaviour
 
     private void InitCustom()
     {
-        PageView pageView = printScroll.GetComponent<PageView>();
+        PageViewMore pageView = printScroll.GetComponent<PageViewMore>();
 
         GameObject page = null;
         int fillCount = 0;
@@ -383,11 +383,11 @@ public class UIController : MonoBehaviour
         {
             if (isLeft)
             {
-                printScroll.GetComponent<PageView>().PagePre();
+                printScroll.GetComponent<PageViewMore>().PagePre();
             }
             else
             {
-                printScroll.GetComponent<PageView>().PageNext();
+                printScroll.GetComponent<PageViewMore>().PageNext();
             }
         }
         else
