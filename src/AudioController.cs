@@ -66,6 +66,7 @@ public class AudioController : MonoBehaviour
     {
         if (IsAudioOpen())
         {
+            voicePlayer.PlayOneShot(voiceClip[type]);
         }
     }
 

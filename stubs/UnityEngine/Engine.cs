@@ -60,6 +60,15 @@ namespace UnityEngine
         }
         internal static IEnumerable<string> AssetPaths => assetBuilders.Keys;
 
+        /// <summary>Takes a tree out of the scene as a prefab asset: never awoken, not found by Find.</summary>
+        public static GameObject MakeAsset(GameObject go)
+        {
+            go.transform.parentValue?.children.Remove(go.transform);
+            go.transform.parentValue = null;
+            MarkAsset(go);
+            return go;
+        }
+
         static void MarkAsset(GameObject go)
         {
             go.isAsset = true;

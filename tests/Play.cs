@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+
+/// <summary>One run of the game from the start, as example/ joins it, with its printed lines captured.</summary>
+public sealed class Play
+{
+    public readonly StringWriter Log = new StringWriter();
+    public readonly Shell Shell = new Shell();
+    public readonly string Data;
+
+    public Play(string data = null, Action<Options> setup = null, SystemLanguage language = SystemLanguage.English)
+    {
+        Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Engine.Out = Log;
+        Application.systemLanguage = language;
+        var options = new Options { Data = Data };
+        setup?.Invoke(options);
+        Host.Start(options);
+    }
+
+    /// <summary>Runs command lines; false once the program has ended.</summary>
+    public bool Do(params string[] lines) => lines.All(Shell.Run);
+
+    public GameObject Find(string path) => Shell.Lookup(path, false);
+    public bool Active(string path) => Shell.Lookup(path) != null;
+    public T Get<T>(string path) => Find(path).GetComponent<T>();
+    public int Count(string path, string childName) => Find(path).transform.Cast<Transform>().Count(t => t.name == childName);
+
+    /// <summary>The lines printed since the last call.</summary>
+    public string Take()
+    {
+        string s = Log.ToString();
+        Log.GetStringBuilder().Clear();
+        return s;
+    }
+
+    /// <summary>From the start to the carousel, with the consent given.</summary>
+    public Play ToCarousel()
+    {
+        Do("wait 7", "tap PrePlay/Index/WarmPrompt(Clone)/Image/AgreeButton", "tap PrePlay/Index/StartButton", "frames 1");
+        return this;
+    }
+}
