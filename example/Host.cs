@@ -43,6 +43,9 @@ namespace Example
             Prefabs.Register();
             Engine.RegisterScene("HappyBox", Intro.HappyBoxScene);
             Engine.RegisterScene("PrePlay", Title.PrePlayScene);
+            GameScenes.Register();
+            // A launch is a fresh process: the scripts' process-wide singleton starts empty.
+            typeof(Global).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Engine.LoadScene("HappyBox");
             Engine.Frame();
         }

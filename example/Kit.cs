@@ -66,6 +66,11 @@ namespace Example
             return b;
         }
 
+        /// <summary>Sets a field the editor would fill, public or [SerializeField] private.</summary>
+        public static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(target, value);
+
         /// <summary>Makes a tree built in a scene into a prefab asset: outside the scene, never awoken.</summary>
         public static GameObject Prefab(GameObject go) => Engine.MakeAsset(go);
 

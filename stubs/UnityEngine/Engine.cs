@@ -150,13 +150,18 @@ namespace UnityEngine
 
             foreach (Action a in nextFrame.ToList()) { nextFrame.Remove(a); Guard(a); }
 
-            var behaviours = ActiveObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
-            foreach (MonoBehaviour mb in behaviours)
+            List<MonoBehaviour> behaviours, starting;
+            do
             {
-                if (mb.destroyed || mb.started || !mb.awoken || !mb.isActiveAndEnabled) continue;
-                mb.started = true;
-                CallByName(mb, "Start");
-            }
+                behaviours = ActiveObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+                starting = behaviours.Where(mb => !mb.started && mb.awoken && mb.isActiveAndEnabled).ToList();
+                foreach (MonoBehaviour mb in starting)
+                {
+                    if (mb.destroyed || mb.started || !mb.isActiveAndEnabled) continue;
+                    mb.started = true;
+                    CallByName(mb, "Start");
+                }
+            } while (starting.Count > 0);
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) CallByName(mb, "Update");
 
