@@ -37,6 +37,37 @@ public sealed class Play
         return s;
     }
 
+    public const string List = "Game/UI/PrintList/Viewport/Content/";
+
+    /// <summary>A print's texture pixel as 0xRRGGBBAA.</summary>
+    public uint Pixel(string path, int x, int y)
+    {
+        Color32 c = ((Texture2D)Get<UnityEngine.UI.RawImage>(path).texture).GetPixel(x, y);
+        return (uint)(c.r << 24 | c.g << 16 | c.b << 8 | c.a);
+    }
+
+    /// <summary>From the start into Game with the centre page's scene.</summary>
+    public Play ToGame()
+    {
+        ToCarousel();
+        Do("tap PrePlay/Select/Page3", "frames 1");
+        return this;
+    }
+
+    /// <summary>Opens a print from the list, places its fingers and reveals its line.</summary>
+    public void Open(string print)
+    {
+        Do($"tap {List}{print}", $"tap Game/Draw/{print}/quans/quan0", $"tap Game/Draw/{print}/quans/quan1", "wait 2",
+            $"rub Game/Draw/{print}/line", "wait 1.5");
+    }
+
+    /// <summary>Paints a print with a pen and finishes it; it flies back into the list.</summary>
+    public void Paint(string print, int pen = 6)
+    {
+        Open(print);
+        Do($"tap Game/Draw/ColorList/Viewport/Content/Pen{pen}", $"rub Game/Draw/{print}/color/draw", "tap Game/Draw/FinishButton", "wait 2.5");
+    }
+
     /// <summary>From the start to the carousel, with the consent given.</summary>
     public Play ToCarousel()
     {
