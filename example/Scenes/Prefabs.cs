@@ -15,6 +15,8 @@ namespace Example
             Engine.RegisterAsset("Android/returnWindow", ReturnWindow);
             Engine.RegisterAsset("Android/PrivateBox", PrivateBox);
             Engine.RegisterAsset("Android/PrivateLayer", PrivateLayer);
+            Engine.RegisterAsset("Android/RemoveAds", RemoveAds);
+            Engine.RegisterAsset("Android/Permissions", Permissions);
             for (int i = 1; i <= 12; i++)
             {
                 string name = i.ToString();
@@ -79,6 +81,37 @@ namespace Example
             GameObject panel = Node("Panel", root.transform, 0, 0, 1600, 800);
             Txt("scrollText", panel.transform);
             Btn("ReturnButton", root.transform, layer, "onReturnBtn", null, -860, 460);
+            return root;
+        }
+
+        /// <summary>The parent check (a product to type) and then the two payment choices.</summary>
+        static GameObject RemoveAds()
+        {
+            GameObject root = Node("RemoveAds", null, 0, 0, 1920, 1080);
+            RemoveAds ads = root.AddComponent<RemoveAds>();
+            ads.paymentObject_1 = Node("payment_1", root.transform, 0, -80, 1000, 700);
+            Image image = Img("Image", ads.paymentObject_1.transform, 0, 0, 900, 600);
+            ads.num1 = Txt("num1", image.transform, "", -200, 200);
+            ads.num2 = Txt("num2", image.transform, "", 0, 200);
+            ads.jieGuoNum = Txt("jieguo", image.transform, "", 200, 200);
+            for (int i = 0; i <= 9; i++)
+            {
+                Button b = Btn(i.ToString(), image.transform, null, null, null, -360 + 80 * i, -100, 70, 70);
+                b.onClick.AddPersistentCall(ads, "ComputingResult", b.gameObject);
+            }
+            Btn("DeleteButton", image.transform, ads, "deleteNumBtn", null, 360, -220, 120, 70);
+            Btn("CloseButton", ads.paymentObject_1.transform, ads, "OnCloseBtn", null, 450, 300);
+            ads.paymentObject_2 = Node("payment_2", root.transform, 0, -80, 1000, 700, active: false);
+            Btn("PayZButton", ads.paymentObject_2.transform, ads, "GoPay_z", null, -200, 0, 300, 150);
+            Btn("PayWButton", ads.paymentObject_2.transform, ads, "GoPay_w", null, 200, 0, 300, 150);
+            Btn("CloseButton", ads.paymentObject_2.transform, ads, "OnCloseBtn", null, 450, 300);
+            return root;
+        }
+
+        static GameObject Permissions()
+        {
+            GameObject root = Node("Permissions", null, 0, 0, 1920, 1080);
+            Btn("SetUpButton", root.transform, root.AddComponent<Permissions>(), "GoSetUpPermissions", null, 0, -200, 300, 100);
             return root;
         }
     }
