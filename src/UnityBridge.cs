@@ -120,9 +120,8 @@ public class UnityBridge : MonoBehaviour
     /// </summary>
     public static void SetAdsRemoved()
     {
-        // Writes "IsAdsRemoved", a key that IsAdsRemoved does not read, so this call alone does
-        // not change what IsAdsRemoved returns.
-        PlayerPrefs.SetInt("IsAdsRemoved", 1);
+        // Writes "AndroidRemove", the key IsAdsRemoved reads.
+        PlayerPrefs.SetInt("AndroidRemove", 1);
     }
 
     /// <summary>
