@@ -139,9 +139,8 @@ public class UnityBridge : MonoBehaviour
         if (!IsAdsRemoved())
         {
             GameObject btn = new GameObject();
-            // HideEraseAdBtn and the other lookups search for "AdsButton", so they do not find a
-            // button made under this name.
-            btn.name = "EraseAdBtn";
+            // HideEraseAdBtn and the other lookups search for "AdsButton".
+            btn.name = "AdsButton";
             // Passing false keeps local position and scale relative to the parent, so the values
             // below apply in the parent's space.
             btn.transform.SetParent(parent, false);
