@@ -368,6 +368,7 @@ public class UnityBridge : MonoBehaviour
         // Unlike PayToEraseAD, the new panel is not explicitly activated, so it appears only if
         // the prefab is active.
         GameObject tmp = Instantiate(Resources.Load<GameObject>("Android/Permissions"));
+        tmp.name = "Permissions";//the name DeletePermission looks for
         tmp.transform.parent = pre.transform;
         tmp.transform.localPosition = Vector3.zero;
         tmp.transform.localScale = Vector3.one;
