@@ -120,9 +120,8 @@ public class UnityBridge : MonoBehaviour
     /// </summary>
     public static void SetAdsRemoved()
     {
-        // Writes "IsAdsRemoved", a key that IsAdsRemoved does not read, so this call alone does
-        // not change what IsAdsRemoved returns.
-        PlayerPrefs.SetInt("IsAdsRemoved", 1);
+        // Writes "AndroidRemove", the key IsAdsRemoved reads.
+        PlayerPrefs.SetInt("AndroidRemove", 1);
     }
 
     /// <summary>
@@ -140,9 +139,8 @@ public class UnityBridge : MonoBehaviour
         if (!IsAdsRemoved())
         {
             GameObject btn = new GameObject();
-            // HideEraseAdBtn and the other lookups search for "AdsButton", so they do not find a
-            // button made under this name.
-            btn.name = "EraseAdBtn";
+            // HideEraseAdBtn and the other lookups search for "AdsButton".
+            btn.name = "AdsButton";
             // Passing false keeps local position and scale relative to the parent, so the values
             // below apply in the parent's space.
             btn.transform.SetParent(parent, false);
@@ -370,6 +368,7 @@ public class UnityBridge : MonoBehaviour
         // Unlike PayToEraseAD, the new panel is not explicitly activated, so it appears only if
         // the prefab is active.
         GameObject tmp = Instantiate(Resources.Load<GameObject>("Android/Permissions"));
+        tmp.name = "Permissions";//the name DeletePermission looks for
         tmp.transform.parent = pre.transform;
         tmp.transform.localPosition = Vector3.zero;
         tmp.transform.localScale = Vector3.one;
