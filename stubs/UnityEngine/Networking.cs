@@ -31,10 +31,14 @@ namespace UnityEngine.Networking
         public static Texture2D GetContent(UnityWebRequest www) => ((DownloadHandlerTexture)www.downloadHandler).texture;
     }
 
+    /// <summary>
+    /// The host runs frames far faster than real time, so the first frame that asks waits for the
+    /// request's end (the client's timeout bounds it): a run sees the answer on the next frame.
+    /// </summary>
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal Task task;
-        public override bool isDone => task.IsCompleted;
+        public override bool isDone { get { task.Wait(); return true; } }
     }
 
     public class UnityWebRequest : IDisposable
