@@ -145,7 +145,7 @@ public class AndroidMoreGame : MonoBehaviour
                         {
                             Debug.Log("图片加载失败");
                             string pngPath = url + pngName + ".png";
-                            DownImage(pngPath);
+                            StartCoroutine(DownImage(pngPath));
                         }
                         else
                         {
