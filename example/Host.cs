@@ -43,6 +43,7 @@ namespace Example
             Prefabs.Register();
             Engine.RegisterScene("HappyBox", Intro.HappyBoxScene);
             Engine.RegisterScene("PrePlay", Title.PrePlayScene);
+            Engine.RegisterScene("MoreGame", MoreGames.MoreGameScene);
             Engine.LoadScene("HappyBox");
             Engine.Frame();
         }
