@@ -43,6 +43,7 @@ namespace Example
             Prefabs.Register();
             Engine.RegisterScene("HappyBox", Intro.HappyBoxScene);
             Engine.RegisterScene("PrePlay", Title.PrePlayScene);
+            Engine.RegisterScene("MoreGame", MoreGames.MoreGameScene);
             GameScenes.Register();
             // A launch is a fresh process: the scripts' process-wide singleton starts empty.
             typeof(Global).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
