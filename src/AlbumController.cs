@@ -240,6 +240,7 @@ public class AlbumController : MonoBehaviour
 
     public void OnShare()
     {
+        StartCoroutine(Share());
     }
 
 

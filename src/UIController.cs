@@ -95,7 +95,7 @@ public class UIController : MonoBehaviour
                 // clicked one as selected.
                 for (int j = 0; j < sceneScroll.content.childCount; j++)
                 {
-                    if(j == index)
+                    if(sceneScroll.content.GetChild(j) == button.transform)
                     {
                         sceneScroll.content.GetChild(j)?.GetChild(0)?.gameObject.SetActive(true);
                     }

@@ -12,6 +12,7 @@ namespace Example
         public static void Register()
         {
             Engine.RegisterScene("Game", () => Build(false));
+            Engine.RegisterScene("Custom", () => Build(true));
             Engine.RegisterAsset("Prefab/Praise", Praise);
             for (int s = 0; s < 12; s++)
             {
@@ -83,6 +84,13 @@ namespace Example
             ui.printScroll = Scroll("PrintList", uiObject.transform, 0, -440, 1400, 180);
             Btn("LeftButton", ui.printScroll.transform, ui, "OnScrollPrint", true, -760, 0);
             Btn("RightButton", ui.printScroll.transform, ui, "OnScrollPrint", false, 760, 0);
+            if (custom)
+            {
+                GameObject page = Node("Page", null, 0, 0, 1400, 180);
+                for (int i = 0; i < 20; i++) Node("Grid" + i, page.transform, -630 + i % 10 * 140, i < 10 ? 45 : -45, 140, 90);
+                ui.printScroll.gameObject.AddComponent<PageViewMore>().pagePrefab = Prefab(page);
+                ui.printScroll.gameObject.SetActive(false);
+            }
 
             ui.sceneScroll = Scroll("SceneList", uiObject.transform, 0, -440, 1400, 180);
             for (int i = 0; i < 12; i++)
