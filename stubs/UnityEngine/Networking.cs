@@ -50,7 +50,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url) { this.url = url; }
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
@@ -64,16 +63,14 @@ namespace UnityEngine.Networking
                 if (url.StartsWith("file://"))
                 {
                     downloadHandler.data = File.ReadAllBytes(url.Substring("file://".Length));
-                    responseCode = 200;
                     return;
                 }
                 using HttpResponseMessage response = await client.GetAsync(url);
-                responseCode = (long)response.StatusCode;
                 downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
                 if (!response.IsSuccessStatusCode)
                 {
                     isHttpError = true;
-                    error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                    error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (Exception ex)

@@ -12,8 +12,8 @@ namespace UnityEngine
 {
     public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English }
     public enum RuntimePlatform { LinuxPlayer, Android }
-    public enum KeyCode { None, Escape, Space, Return, Backspace }
-    public enum TextureFormat { ARGB32, RGB24, RGBA32 }
+    public enum KeyCode { None, Escape }
+    public enum TextureFormat { ARGB32, RGB24 }
 
     public static class Application
     {
