@@ -125,14 +125,10 @@ namespace UnityEngine
             if (m != null) Call(target, m, null);
         }
         /// <summary>Runs a script callback; a throw is logged, as Unity does, and the loop goes on.</summary>
-        internal static object Call(object target, MethodInfo m, object[] args)
+        internal static void Call(object target, MethodInfo m, object[] args)
         {
-            try
-            {
-                object r = m.Invoke(target, args);
-                return r;
-            }
-            catch (TargetInvocationException ex) { LogException(ex.InnerException); return null; }
+            try { m.Invoke(target, args); }
+            catch (TargetInvocationException ex) { LogException(ex.InnerException); }
         }
         internal static void Guard(Action a)
         {
@@ -318,7 +314,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, false) { activeSelfValue = source.activeSelfValue };
+            var go = new GameObject(source.name) { activeSelfValue = source.activeSelfValue };
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (Component c in source.components.Skip(1))

@@ -60,13 +60,6 @@ namespace UnityEngine
             components.Add(new RectTransform { gameObjectValue = this });
             Engine.AddRoot(this);
         }
-        internal GameObject(string name, bool asset)
-        {
-            this.name = name;
-            isAsset = asset;
-            components.Add(new RectTransform { gameObjectValue = this });
-            if (!asset) Engine.AddRoot(this);
-        }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
