@@ -84,7 +84,7 @@ public class AndroidMoreGame : MonoBehaviour
         }
     }
 
-    public IEnumerator DownImage(string pngPath)
+    public IEnumerator DownImage(string pngPath, GameType type, Transform trans, string _name, string packageName)
     {
         using (UnityWebRequest wr = UnityWebRequestTexture.GetTexture(pngPath))
         {
@@ -92,8 +92,7 @@ public class AndroidMoreGame : MonoBehaviour
             if (!(wr.isNetworkError || wr.isHttpError))
             {
                 Texture2D texture = DownloadHandlerTexture.GetContent(wr);
-                Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
-                this.gameObject.GetComponent<Image>().sprite = s;
+                SetGameBar(type, trans, texture, _name, packageName);
             }
             else
             {
@@ -145,7 +144,7 @@ public class AndroidMoreGame : MonoBehaviour
                         {
                             Debug.Log("图片加载失败");
                             string pngPath = url + pngName + ".png";
-                            StartCoroutine(DownImage(pngPath));
+                            StartCoroutine(DownImage(pngPath, type, page.transform.GetChild(j), introduction, packageName));
                         }
                         else
                         {
@@ -176,7 +175,7 @@ public class AndroidMoreGame : MonoBehaviour
        
         download.onClick.AddListener(() =>
         {
-
+            UnityBridge.GetBridge().openGamesUrl(packageName, SystemInfo.deviceModel);
         });
     }
     public void OnClick(string name)

@@ -124,7 +124,12 @@ public class MoreGameTests
         Assert.Equal(2, Pages(play, "ChildrenView"));
         Assert.Equal("Game 8", Name(play, "ChildrenView", 0, 8));
         Assert.False(Slot(play, "ChildrenView", 1, 1).gameObject.activeSelf);
-        Assert.Equal(3, play.Get<Image>(More).sprite.texture.width);
+        Assert.Equal("Game 9", Name(play, "ChildrenView", 1, 0));
+        Assert.Equal(3, Slot(play, "ChildrenView", 1, 0).Find("Icon").GetComponent<Image>().sprite.texture.width);
+        Assert.Equal("MoreGame", play.Get<Image>(More).sprite.name);
+        play.Take();
+        play.Do($"tap {More}/ChildrenView/Viewport/Content/Page(Clone)/Slot/Download");
+        Assert.Contains("android: openURL(com.kids.game0, ", play.Take());
         Assert.Equal(0, Pages(play, "YoungView"));
 
         play.Do($"tap {More}/YoungButton", "frames 10");

@@ -34,6 +34,12 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, bool fullscreen) { }
     }
 
+    public static class SystemInfo
+    {
+        /// <summary>The device's model; here the machine's name.</summary>
+        public static string deviceModel => Environment.MachineName;
+    }
+
     public static class Time
     {
         public static float time { get; internal set; }
