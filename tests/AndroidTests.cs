@@ -39,10 +39,14 @@ public class AndroidTests
         play.Do("frames 1");
         Assert.Null(play.Find("PrePlay/Index/AdsButton"));
 
+        PlayerPrefs.SetString("IsTeached", "true");
         var next = new Play(play.Data).ToCarousel();
         Assert.Equal(1, PlayerPrefs.GetInt("AndroidRemove"));
         Assert.False(next.Find("PrePlay/Index/AdsButton").activeSelf);
         Assert.Null(next.Find("PrePlay/Select/List/AdsButton"));
+        next.Do("tap PrePlay/Select/List/ListButton");
+        Assert.True(next.Active("PrePlay/Select/List/HomeButton"));
+        Assert.False(next.Active("PrePlay/Select/List/ads_removed"));
     }
 
     [Fact]

@@ -46,8 +46,8 @@ namespace Example
             Animator listAnimator = list.AddComponent<Animator>();
             listAnimator.onPlay = state =>
             {
-                for (int i = 0; i < list.transform.childCount - 1; i++)
-                    list.transform.GetChild(i).gameObject.SetActive(state == "select_button_list_open");
+                foreach (string name in new[] { "CustomButton", "AlbumButton", "HomeButton", "MoreButton", "AdsButton" })
+                    list.transform.Find(name)?.gameObject.SetActive(state == "select_button_list_open");
             };
             Btn("CustomButton", list.transform, select, "OnCustom", null, 0, 380).gameObject.SetActive(false);
             Btn("AlbumButton", list.transform, select, "OnAlbum", null, 0, 240).gameObject.SetActive(false);
