@@ -91,7 +91,8 @@ namespace UnityEngine
             foreach (Transform c in go.transform.children.ToList())
                 foreach (GameObject g in Walk(c.gameObject, activeOnly)) yield return g;
         }
-        internal static IEnumerable<GameObject> ActiveObjects() => Roots().SelectMany(r => Walk(r, true)).ToList();
+        internal static IEnumerable<GameObject> ActiveObjects() => SceneObjects(false);
+        internal static IEnumerable<GameObject> SceneObjects(bool includeInactive) => Roots().SelectMany(r => Walk(r, !includeInactive)).ToList();
 
         // ---- Awake ----
         internal static void TryAwake(MonoBehaviour mb)
@@ -160,6 +161,8 @@ namespace UnityEngine
             } while (starting.Count > 0);
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) CallByName(mb, "Update");
+            foreach (Animator animator in ActiveObjects().SelectMany(g => g.components.OfType<Animator>()).ToList())
+                if (animator.state != null) animator.onPlay?.Invoke(animator.state);
 
             RunInvokes();
             RunCoroutines(false);
@@ -276,6 +279,7 @@ namespace UnityEngine
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
                 }
+                else o.destroyed = true;
             }
         }
         static void DestroyNow(GameObject go)

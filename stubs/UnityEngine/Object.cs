@@ -35,12 +35,14 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go) go.transform.root.gameObject.keptOnLoad = true;
+            if (go && go.transform.parent == null) go.keptOnLoad = true;
+            else if (go) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects");
         }
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
-            if (type == typeof(GameObject)) return Engine.ActiveObjects().ToArray();
-            return Engine.ActiveObjects().SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
+            var objects = Engine.SceneObjects(includeInactive);
+            if (type == typeof(GameObject)) return objects.ToArray();
+            return objects.SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
         }
         public static void print(object message) => Debug.Log(message);
     }
