@@ -180,6 +180,11 @@ public class ActionComponent : MonoBehaviour
                     transform.GetChild(1)?.GetChild(0)?.GetComponent<Animator>()?.Play("animation");
                     break;
                 }
+            case PrintActionType.RandApple:
+                {
+                    RandApple();
+                    break;
+                }
         }
     }
     private void OffAction()
@@ -188,9 +193,16 @@ public class ActionComponent : MonoBehaviour
         switch (actionType)
         {
             case PrintActionType.Float:
-            case PrintActionType.RandApple:
+            case PrintActionType.Jump:
+            case PrintActionType.Shake:
+            case PrintActionType.Scale:
                 {
                     CancelInvoke("OnAction");
+                    break;
+                }
+            case PrintActionType.RandApple:
+                {
+                    CancelInvoke("RandApple");
                     break;
                 }
             case PrintActionType.Walk:
@@ -389,7 +401,8 @@ public class ActionComponent : MonoBehaviour
     private void RandApple()
     {
         // Every 5 seconds one of four children is picked at random, so at least four are needed. A
-        // missing path stops the loop.
+        // missing path stops the loop; a loop already pending is replaced, not doubled.
+        CancelInvoke("RandApple");
         UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
         int index = UnityEngine.Random.Range(0, 4);
 

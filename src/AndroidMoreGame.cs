@@ -46,6 +46,8 @@ public class AndroidMoreGame : MonoBehaviour
 
     //csv文件名
     string[] files = new string[] { "ChildrenGame.csv", "YoungChildrenLearn.csv", "PuzzleGames.csv" };
+    //正在加载的csv文件
+    bool[] loading = new bool[3];
     void Start()
     {
         // Needs an object named Canvas carrying WWWDemo, which holds the parsed lines.
@@ -72,10 +74,12 @@ public class AndroidMoreGame : MonoBehaviour
     public IEnumerator DownCSVWithData(string csvPath, GameType type)
     {
         // Failed downloads end silently, leaving the view empty so a later OnClick tries again.
-        UnityWebRequest wr = UnityWebRequest.Get(csvPath);
+        loading[(int)type] = true;
+        using UnityWebRequest wr = UnityWebRequest.Get(csvPath);
         yield return wr.SendWebRequest();
         if (wr.isNetworkError || wr.isHttpError)
         {
+            loading[(int)type] = false;
             yield break;
         }
         else
@@ -107,11 +111,11 @@ public class AndroidMoreGame : MonoBehaviour
 
         wwwDemo.SetCSVData(data, (int)type);
         string[] lines = wwwDemo.lines;
-        // Line 0 is the header and is never shown, yet it is counted in the page math, so 9 games
-        // with a header give 10 lines and 2 pages.
+        // Line 0 is the header and is never shown, so it is left out of the page math: 9 games with
+        // a header give 10 lines and 1 page.
         int itemCount = wwwDemo.lines.Length;
 
-        float pageCount = itemCount / 9f;
+        float pageCount = (itemCount - 1) / 9f;
         int pageCount2 = (int)(pageCount + 0.99f);
         int count = 0;
         for (int i = 0; i < pageCount2; ++i)
@@ -207,10 +211,10 @@ public class AndroidMoreGame : MonoBehaviour
         string csvPath = url + files[viewCount];
 
         // Child 1 of the view is taken as its viewport and its first child as the content; no
-        // pages there means this catalogue has not loaded yet.
+        // pages there, and no load under way, means this catalogue has not loaded yet.
         int gameOrderNum = view[viewCount].transform.GetChild(1).GetChild(0).gameObject.transform.childCount;
         Debug.Log("game order num " + gameOrderNum);
-        if (gameOrderNum <= 0)
+        if (gameOrderNum <= 0 && !loading[viewCount])
         {
             StartCoroutine(DownCSVWithData(csvPath, (GameType)viewCount));
         }

@@ -107,7 +107,9 @@ public class AudioController : MonoBehaviour
     }
     public void ResumeAudio()
     {
-        if (isMusicPause)
+        // A paused clip resumes only while it is still the stored type's; otherwise the stored type
+        // starts below.
+        if (isMusicPause && musicPlayer.clip == musicClip[(int)musicType])
         {
             isMusicPause = false;
             musicPlayer.UnPause();
@@ -148,6 +150,8 @@ public class AudioController : MonoBehaviour
             GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Audio"));
             obj.transform.SetParent(Camera.main.transform.parent);
             audioController = obj.GetComponent<AudioController>();
+            // Only a root object is kept across scene loads.
+            obj.transform.SetParent(null);
             DontDestroyOnLoad(obj);
         }
         return audioController;

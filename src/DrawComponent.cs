@@ -272,6 +272,7 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 			drawArray[0].transform.SetSiblingIndex(drawIndex);
 			drawImage = null;
 			drawTexture = null;
+			Destroy(targetTexture);
 			actionArray.RemoveAt(0);
 			drawArray.RemoveAt(0);
 		}
@@ -325,6 +326,8 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 			drawTexture.SetPixels(drawChildTexture.GetPixels());
 			targetTexture = new Texture2D(drawChildTexture.width,drawChildTexture.height,TextureFormat.ARGB32,false);
 			targetTexture.SetPixels(drawChildTexture.GetPixels());
+			mWidth = drawTexture.width;
+			mHeight = drawTexture.height;
 		}
 		drawImage.texture = drawTexture;
 		drawTexture.Apply();
@@ -423,12 +426,12 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 			for(int i=(int)pixelPos.x-brushSize;i<(int)pixelPos.x+brushSize;i++) {
 				for(int j=(int)pixelPos.y-brushSize;j<(int)pixelPos.y+brushSize;j++) {
 					if(Mathf.Pow(i-pixelPos.x,2)+Mathf.Pow(j-pixelPos.y,2)<=Mathf.Pow(brushSize,2)) {
-						// Because of the || each of these tests is always true, so the actual
-						// bounds come from the texture's own GetPixel/SetPixel handling.
-						if(i >= 0 || i >= -mWidth/2) {
-							if(i <=0 || i <= mWidth/2) {
-								if(j >= 0 || j >= -mHeight/2) {
-									if(j <= 0 || j <= mHeight/2) {
+						// Only points on the image are drawn, so the brush never wraps to the
+						// opposite edge.
+						if(i + mWidth/2 >= 0) {
+							if(i + mWidth/2 < mWidth) {
+								if(j + mHeight/2 >= 0) {
+									if(j + mHeight/2 < mHeight) {
 										SetPixelColor(i + mWidth/2,j + mHeight/2);
 									}
 								}
@@ -491,6 +494,7 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 			lineArray.RemoveAt(0);
 			drawImage = null;
 			drawTexture = null;
+			Destroy(targetTexture);
 			targetTexture = null;
 		}
 	}
@@ -568,6 +572,7 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 		Destroy(this);
 	}
 	void OnDestroy() {
+		Destroy(targetTexture);
 		targetTexture = null;
 		drawImage = null;
 		drawTexture = null;

@@ -164,8 +164,9 @@ public class DrawController : MonoBehaviour
         // Passing -1 moves every pen back to x 200 and leaves the print's colour unchanged.
         SelectColorPen(-1);
         colorScroll.gameObject.SetActive(true);
-        // Starting just above 0 lets Update scroll the palette into view.
+        // Starting just above 0, with the timer at 0, lets Update scroll the palette into view.
         colorScroll.verticalNormalizedPosition = 0.01f;
+        scrollStartTime = 0;
         isAction = true;
 
         Animator animator = colorScroll.GetComponent<Animator>();

@@ -61,11 +61,12 @@ public class Fade: MonoBehaviour {
 	}
 
 	public void StopFade() {
-		// Resets the colour to white only if the pulse was running, so calling it again changes
-		// nothing.
+		// Resets the colour to white, with its own alpha, only if the pulse was running, so calling
+		// it again changes nothing.
 		if(canUpdate == true) {
 			canUpdate = false;
 			color = Color.white;
+			color.a = defaultAlpha;
 			if(GetComponent<Image>()) {
 				GetComponent<Image>().color = color;
 			} else if(GetComponent<RawImage>()) {

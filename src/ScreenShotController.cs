@@ -179,8 +179,9 @@ public class ScreenShotController : MonoBehaviour
 
     private string GetCurrentTime()
     {
-        // Parts are not zero-padded, so names do not sort in time order.
-        return DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+        // Parts are zero-padded, so different times never give the same name, and names sort in
+        // time order.
+        return DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("D2") + DateTime.Now.Day.ToString("D2") + DateTime.Now.Hour.ToString("D2") + DateTime.Now.Minute.ToString("D2") + DateTime.Now.Second.ToString("D2");
     }
 
     private void OnDestroy()

@@ -10,7 +10,7 @@ public class UnityBridge : MonoBehaviour
 {
     /// <summary>
     /// Lazily creates the single bridge object on first use; it needs a main camera, since the new
-    /// object is parented to the camera's parent.
+    /// object is parented to the camera's parent before it is made a root to be kept.
     /// </summary>
     public static UnityBridge GetBridge()
     {
@@ -24,7 +24,8 @@ public class UnityBridge : MonoBehaviour
             go.name = "UnityBridge";
             instance = go.AddComponent<UnityBridge>();
             // Kept across scene loads so one instance serves the game and keeps receiving native
-            // calls by the name "UnityBridge".
+            // calls by the name "UnityBridge"; only a root object can be kept.
+            go.transform.SetParent(null);
             DontDestroyOnLoad(go);
         }
         return instance;
@@ -203,7 +204,9 @@ public class UnityBridge : MonoBehaviour
 
     public void ShowEraseAdBtn()
     {
-        var objs = (GameObject[])FindObjectsOfType(typeof(GameObject));
+        // Inactive objects are searched too, so buttons hidden by HideEraseAdBtn come back; once ads
+        // are removed, hidden ones stay hidden.
+        var objs = (GameObject[])FindObjectsOfType(typeof(GameObject), !IsAdsRemoved());
         foreach (var obj in objs)
         {
             if (obj.gameObject.name == "AdsButton")

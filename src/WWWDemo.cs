@@ -24,8 +24,8 @@ public class WWWDemo : MonoBehaviour
     /// <param name="downLoadHandlerText"></param>
     public void SetCSVData(string downLoadHandlerText,int _type)
     {
-        //字符串按行拆分（注：EXCEL如果最后一行不为空，会造成索引溢出异常）
-        lines = downLoadHandlerText.Split('\n');
+        //字符串按行拆分（末尾的空行不算一行）
+        lines = downLoadHandlerText.TrimEnd('\r', '\n').Split('\n');
         
         for (int i = 1; i < lines.Length; i++)
         {

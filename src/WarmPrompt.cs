@@ -51,7 +51,8 @@ public class WarmPrompt : MonoBehaviour
         Debug.Log("step ----- 1");
         UnityBridge.GetBridge().ApplyPermission();
 
-        StartCoroutine(Global.DelayToInvoke(() => {
+        // The prompt is inactive now, so the delayed destroy runs on the bridge.
+        UnityBridge.GetBridge().StartCoroutine(Global.DelayToInvoke(() => {
             Debug.Log("step ----- 2");
             Destroy(gameObject);
         }, 1));

@@ -44,6 +44,8 @@ public class AndroidTests
         Assert.Equal(1, PlayerPrefs.GetInt("AndroidRemove"));
         Assert.False(next.Find("PrePlay/Index/AdsButton").activeSelf);
         Assert.Null(next.Find("PrePlay/Select/List/AdsButton"));
+        next.Do("native GlobalObject ShowEraseAdBtn");
+        Assert.False(next.Find("PrePlay/Index/AdsButton").activeSelf);
         next.Do("tap PrePlay/Select/List/ListButton");
         Assert.True(next.Active("PrePlay/Select/List/HomeButton"));
         Assert.False(next.Active("PrePlay/Select/List/ads_removed"));
@@ -57,6 +59,7 @@ public class AndroidTests
         Assert.False(play.Active("PrePlay/Index/AdsButton"));
         Assert.Equal(0, PlayerPrefs.GetInt("ShowADS", 1));
         play.Do("native GlobalObject ShowEraseAdBtn");
+        Assert.True(play.Active("PrePlay/Index/AdsButton"));
         Assert.Equal(1, PlayerPrefs.GetInt("ShowADS"));
 
         play.Do("native GlobalObject ShowPermissionLayer");
@@ -88,7 +91,18 @@ public class AndroidTests
     {
         var play = new Play();
         play.Do("wait 7");
+        // Made while the camera has a parent, the bridge and the audio are still kept across loads.
+        Object.Destroy(UnityBridge.GetBridge().gameObject);
+        Object.Destroy(AudioController.GetAudio().gameObject);
+        play.Do("frames 1");
+        Camera.main.transform.SetParent(new GameObject("Holder").transform);
         UnityBridge bridge = UnityBridge.GetBridge();
+        AudioController audio = AudioController.GetAudio();
+        play.Do("tap PrePlay/Index/MoreButton", "frames 1");
+        Assert.True(play.Active("Canvas/MoreGame"));
+        Assert.True(bridge);
+        Assert.True(audio);
+
         var calls = new (System.Action call, string line)[]
         {
             (() => bridge.OpenURL("u"), "openURL(u)"), (() => bridge.openGamesUrl("p", "t"), "openURL(p, t)"),

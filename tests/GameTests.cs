@@ -126,7 +126,7 @@ public class GameTests
             image.texture = texture;
             return image;
         }
-        RawImage draw2 = Region("draw2", play.Get<RawImage>($"{print}/color/draw").texture), action2 = Region("action2", null);
+        RawImage draw2 = Region("draw2", Example.Kit.Filled("draw2", 64, 64, Color.white).texture), action2 = Region("action2", null);
         play.Get<FingerPrint>(print).colorOrderArray = new List<FingerPrint.ColorOrder> {
             new FingerPrint.ColorOrder { draw = color.Find("draw").gameObject, action = color.Find("action").gameObject },
             new FingerPrint.ColorOrder { draw = draw2.gameObject, action = action2.gameObject } };
@@ -135,9 +135,10 @@ public class GameTests
         Assert.True(play.Active(print));
         Assert.False(play.Active("Game/Draw/FinishButton"));
         Assert.Equal(color.childCount - 1, draw2.transform.GetSiblingIndex());
-        play.Do("tap Game/Draw/ColorList/Viewport/Content/Pen8", $"rub {print}/color/draw2", "tap Game/Draw/FinishButton", "wait 2.5");
+        play.Do("tap Game/Draw/ColorList/Viewport/Content/Pen8", $"tap {print}/color/draw2", "tap Game/Draw/FinishButton", "wait 2.5");
         Assert.Equal(0xFF2C2BFFu, play.Pixel(List + "Print1(Clone)/color/action", 64, 64));
-        Assert.Equal(0x079BD1FFu, play.Pixel(List + "Print1(Clone)/color/action2", 64, 64));
+        Assert.Equal(0x079BD1FFu, play.Pixel(List + "Print1(Clone)/color/action2", 32, 32)); // a tap in the middle of a 64 px region
+        Assert.Equal(0u, play.Pixel(List + "Print1(Clone)/color/action2", 0, 0));
     }
     [Fact]
     public void CancelDropsTheCopyAndReturns()
@@ -183,6 +184,31 @@ public class GameTests
     }
 
     [Fact]
+    public void IdleAnimationsWaitWhileSelectedAndResumeWhenReleased()
+    {
+        var play = Taught();
+        Global.SetPrintUnLock("LivingRoom", 5);
+        play.ToGame();
+        play.Paint("Print1(Clone)"); // Jump
+        play.Paint("Print5(Clone)"); // RandApple
+        play.Do($"drag {List}Print5(Clone) 0 300");
+        play.Take();
+        play.Do("wait 6");
+        Assert.DoesNotContain("Play animation", play.Take()); // the apples
+        play.Do("tap Game/Content");
+        Assert.Contains("Play animation", play.Take());
+
+        play.Do("tap Game/UI/PrintButton", $"drag {List}Print1(Clone) 0 300", "tap Game/Content", "wait 2", "tap Game/Content/Print1(Clone)");
+        Transform jumper = play.Find("Game/Content/Print1(Clone)").transform;
+        float y = jumper.position.y;
+        for (int frame = 0; frame < 660; frame++)
+        {
+            play.Do("frames 1");
+            Assert.Equal(y, jumper.position.y);
+        }
+    }
+
+    [Fact]
     public void TutorialGuidesTheFirstPrintAndEndsWhenItIsPlaced()
     {
         var play = new Play().ToGame();
@@ -204,7 +230,7 @@ public class GameTests
     public void LockedPrintsCostFiveStarsAndVideoPrintsUnlockByTheAd()
     {
         var play = Taught();
-        play.Do("native GlobalObject ShowRVideoBtn");
+        play.Do("native GlobalObject ShowRVideoBtn", "wait 7", "tap PrePlay/Index/AudioButton"); // audio closed while Main plays
         play.ToGame();
         play.Do($"tap {List}Print4(Clone)", "wait 1");
         Assert.Equal(10, Global.GetStars());
@@ -219,7 +245,9 @@ public class GameTests
         Assert.Null(play.Find("Game/UI/LookVideo(Clone)"));
         play.Take();
         play.Do($"tap {List}Print2(Clone)", "tap Game/UI/LookVideo(Clone)/SureButton", "wait 1.2");
-        Assert.Contains("android: showRewardedVideo()", play.Take());
+        string ad = play.Take();
+        Assert.Contains("android: showRewardedVideo()", ad);
+        Assert.DoesNotContain("Music UnPause", ad);
         Assert.Null(play.Find(List + "Print2(Clone)/video"));
         Assert.Equal(1, PlayerPrefs.GetInt("Is_LivingRoom_LockPrint_2"));
         Assert.Equal(1, PlayerPrefs.GetInt("Is_LivingRoom_VideoPrint_2"));

@@ -44,9 +44,9 @@ public class MoreGameTests
         }
     }
 
-    /// <summary>A header row, then a row a game: column 1 package, 2 image, 10 shown text.</summary>
+    /// <summary>A header row, then a row a game (column 1 package, 2 image, 10 shown text), each ending in a newline.</summary>
     static byte[] Csv(int n) => Encoding.UTF8.GetBytes("id,package,image,3,4,5,6,7,8,9,text" +
-        string.Concat(Enumerable.Range(0, n).Select(i => $"\r\n{i},\"com.kids.game{i}\",\"icon{i}\",,,,,,,,\"Game {i}\"")));
+        string.Concat(Enumerable.Range(0, n).Select(i => $"\r\n{i},\"com.kids.game{i}\",\"icon{i}\",,,,,,,,\"Game {i}\"")) + "\r\n");
 
     /// <summary>Serves its files on 127.0.0.1 at a free port; 404 for any other.</summary>
     sealed class Server : IDisposable
@@ -166,7 +166,10 @@ public class MoreGameTests
         server.Files["ChildrenGame.csv"] = Csv(2);
         server.Files["YoungChildrenLearn.csv"] = Csv(2);
         var play = ToMoreGames(new Play(setup: o => { o.Android = true; o.MoreGamesUrl = server.Url; }));
-        play.Do($"tap {More}/YoungButton", "frames 10", $"tap {More}/ChildrenButton", $"tap {More}/YoungButton", "frames 10");
+        AndroidMoreGame more = play.Get<AndroidMoreGame>(More);
+        more.OnClick("young");
+        more.OnClick("young");
+        play.Do("frames 10", $"tap {More}/ChildrenButton", $"tap {More}/YoungButton", "frames 10");
         Assert.Equal(1, Pages(play, "ChildrenView"));
         Assert.Equal(1, Pages(play, "YoungView"));
 
