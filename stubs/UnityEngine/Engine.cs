@@ -161,8 +161,6 @@ namespace UnityEngine
             } while (starting.Count > 0);
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) CallByName(mb, "Update");
-            foreach (Animator animator in ActiveObjects().SelectMany(g => g.components.OfType<Animator>()).ToList())
-                if (animator.state != null) animator.onPlay?.Invoke(animator.state);
 
             RunInvokes();
             RunCoroutines(false);

@@ -175,12 +175,9 @@ namespace UnityEngine
     {
         /// <summary>What a state does to the objects, where the scene's animation changes more than a picture.</summary>
         [NonSerialized] public Action<string> onPlay;
-        /// <summary>The state played last; the engine applies it again each frame, as an animator holds its state.</summary>
-        [NonSerialized] internal string state;
         public void Play(string stateName)
         {
             Engine.Out.WriteLine("animator: " + name + " Play " + stateName);
-            state = stateName;
             onPlay?.Invoke(stateName);
         }
     }
