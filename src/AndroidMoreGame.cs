@@ -115,10 +115,9 @@ public class AndroidMoreGame : MonoBehaviour
         // a header give 10 lines and 1 page.
         int itemCount = wwwDemo.lines.Length;
 
-        float pageCount = (itemCount - 1) / 9f;
-        int pageCount2 = (int)(pageCount + 0.99f);
+        int pageCount = (int)((itemCount - 1) / 9f + 0.99f);
         int count = 0;
-        for (int i = 0; i < pageCount2; ++i)
+        for (int i = 0; i < pageCount; ++i)
         {
             GameObject page = Instantiate(pagePrefab);
             view[(int)type].AddPage(page);
@@ -131,12 +130,9 @@ public class AndroidMoreGame : MonoBehaviour
                     // Columns used: 1 package name, 2 image name, 10 shown text. Splitting on
                     // plain commas assumes no field contains a comma, and each row needs at least
                     // 11 columns.
-                    string b = lines[nameNumber].Split(',')[2];
-                    string pngName = b.Trim('\"');
-                    string b2 = lines[nameNumber].Split(',')[10];
-                    string introduction = b2.Trim('\"');
-                    string b3 = lines[nameNumber].Split(',')[1];
-                    string packageName = b3.Trim('\"');
+                    string pngName = lines[nameNumber].Split(',')[2].Trim('\"');
+                    string introduction = lines[nameNumber].Split(',')[10].Trim('\"');
+                    string packageName = lines[nameNumber].Split(',')[1].Trim('\"');
                     // Icons are read from Resources/AndroidMoreGamesImg first; the load is awaited
                     // one slot at a time, so pages fill in gradually.
                     ResourceRequest request = Resources.LoadAsync<Texture2D>("AndroidMoreGamesImg/" + pngName);
@@ -168,8 +164,7 @@ public class AndroidMoreGame : MonoBehaviour
     {
         trans.GetComponent<Image>().sprite = gameBar[(int)type];
         Image icon = trans.GetChild(0).GetComponent<Image>();
-        Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
-        icon.sprite = s;
+        icon.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         Text gameName = trans.GetChild(1).GetComponent<Text>();
         Button download = trans.GetChild(2).GetComponent<Button>();
         Image label = download.transform.GetChild(0).GetComponent<Image>();

@@ -87,8 +87,7 @@ public class DrawController : MonoBehaviour
             // The 0.5 factor makes the palette scroll from bottom to top in about 2 seconds. It
             // snaps to 1 at 0.99, so it stops exactly at the top.
             scrollStartTime += Time.deltaTime * 0.5f;
-            float evaluate = scrollStartTime;
-            colorScroll.verticalNormalizedPosition = Mathf.Lerp(0, 1, evaluate);
+            colorScroll.verticalNormalizedPosition = Mathf.Lerp(0, 1, scrollStartTime);
 
             if (colorScroll.verticalNormalizedPosition >= 0.99)
             {

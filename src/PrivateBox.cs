@@ -33,12 +33,11 @@ public class PrivateBox : MonoBehaviour
        goTxt.GetComponent<Text>().text = "隐私政策";
        //滚动面板文字替换
        Mytxt =  ((TextAsset)Resources.Load("yinsi")).text;
-       string _txt = Mytxt.ToString();
        Transform nameInput = obj.transform.Find("Panel/scrollText");
        Text newTxt =  nameInput.GetComponent<Text>();
        // Resets the scroll text to its top position each time the layer opens.
        newTxt.transform.localPosition = new Vector3(0,395.0f,0);
-       newTxt.text = _txt;
+       newTxt.text = Mytxt;
 
 
 
@@ -61,11 +60,10 @@ public class PrivateBox : MonoBehaviour
        goTxt.GetComponent<Text>().text = "用户许可协议";
        //滚动面板文字替换
        Mytxt =  ((TextAsset)Resources.Load("xieyi")).text;
-       string _txt = Mytxt.ToString();
        Transform nameInput = obj.transform.Find("Panel/scrollText");
        Text newTxt =  nameInput.GetComponent<Text>();
        newTxt.transform.localPosition = new Vector3(0,395.0f,0);
-       newTxt.text = _txt;
+       newTxt.text = Mytxt;
 
 
 

@@ -63,7 +63,7 @@ public class WarmPrompt : MonoBehaviour
 	/// </summary>
 	public void onPrivate(){
         GameObject PrePla=GameObject.Find("PrePlay");
-        GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Android/PrivateLayer"));
+        GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Android/PrivateLayer"));
         obj.transform.parent = PrePla.transform;
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale=Vector3.one;
@@ -73,7 +73,7 @@ public class WarmPrompt : MonoBehaviour
     public void onAgree()
     {
         GameObject PrePla = GameObject.Find("PrePlay");
-        GameObject objs = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Android/PrivateLayer"));
+        GameObject objs = GameObject.Instantiate(Resources.Load<GameObject>("Android/PrivateLayer"));
         objs.transform.parent = PrePla.transform;
         objs.transform.localPosition = Vector3.zero;
         objs.transform.localScale = Vector3.one;
@@ -90,10 +90,9 @@ public class WarmPrompt : MonoBehaviour
         var titleObje = obj.transform.Find("Text").GetComponent<Text>();
         titleObje.text = "隐私政策";
         Mytxt = (Resources.Load("yinsi") as TextAsset).text;
-        var str = Mytxt.ToString();
         var privTex= obj.transform.Find("Panel/scrollText").GetComponent<Text>();
         privTex.transform.localPosition = new Vector3(0f,395,0);
-        privTex.text = str;    
+        privTex.text = Mytxt;    
     }
 
 
@@ -103,10 +102,9 @@ public class WarmPrompt : MonoBehaviour
         var titleObje = obj.transform.Find("Text").GetComponent<Text>();
         titleObje.text = "用户许可协议";
 		Mytxt=(Resources.Load("xieyi") as TextAsset).text;
-        var str = Mytxt.ToString();
         var privTex = obj.transform.Find("Panel/scrollText").GetComponent<Text>();
         privTex.transform.localPosition = new Vector3(0f, 395, 0);
-        privTex.text = str;
+        privTex.text = Mytxt;
     }
 
     #endregion
