@@ -229,13 +229,13 @@ public class AlbumController : MonoBehaviour
             Directory.CreateDirectory(FilePath);
         }
 
-        string A = FilePath + "share.png";
+        string sharePath = FilePath + "share.png";
 
-        File.WriteAllBytes(A, bytes);
+        File.WriteAllBytes(sharePath, bytes);
         bytes = null;
 
         downloadCodeImage?.transform.parent.gameObject.SetActive(false);
-        UnityBridge.GetBridge().Shares("", A);
+        UnityBridge.GetBridge().Shares("", sharePath);
     }
 
     public void OnShare()
@@ -270,10 +270,10 @@ public class AlbumController : MonoBehaviour
 
         // Step = distance / Global.defaultFps. For example, a distance of 6 at 30 fps moves 0.2
         // units per frame.
-        float tmpDistance1 = Vector3.Distance(deleteObject.transform.position, deleteButton.transform.position);
-        float tmpDistance2 = Vector3.Distance(deleteObject.transform.localScale, new Vector3(0.1f, 0.1f, 0.1f));
-        maxDistanceDeltaPosiiton = tmpDistance1 / Global.defaultFps;
-        maxDistanceDeltaScale = tmpDistance2 / Global.defaultFps;
+        float distanceToPosition = Vector3.Distance(deleteObject.transform.position, deleteButton.transform.position);
+        float distanceToScale = Vector3.Distance(deleteObject.transform.localScale, new Vector3(0.1f, 0.1f, 0.1f));
+        maxDistanceDeltaPosiiton = distanceToPosition / Global.defaultFps;
+        maxDistanceDeltaScale = distanceToScale / Global.defaultFps;
 
         // The file and its entry are removed before SetImage, which wraps currentCount if it now
         // points past the end.

@@ -180,38 +180,38 @@ public class AndroidMoreGame : MonoBehaviour
     public void OnClick(string name)
     {
         audioSource.Play();
-        int viewCount = 0;
+        int viewIndex = 0;
         switch (name)
         {
             case "children":
                 view[0].gameObject.SetActive(true);
                 view[1].gameObject.SetActive(false);
                 view[2].gameObject.SetActive(false);
-                viewCount = 0;
+                viewIndex = 0;
                 break;
             case "young":
                 view[0].gameObject.SetActive(false);
                 view[1].gameObject.SetActive(true);
                 view[2].gameObject.SetActive(false);
-                viewCount = 1;
+                viewIndex = 1;
                 break;
             case "puzzle":
                 view[0].gameObject.SetActive(false);
                 view[1].gameObject.SetActive(false);
                 view[2].gameObject.SetActive(true);
-                viewCount = 2;
+                viewIndex = 2;
                 break;
         }
         //加载对应的csv文件
-        string csvPath = url + files[viewCount];
+        string csvPath = url + files[viewIndex];
 
         // Child 1 of the view is taken as its viewport and its first child as the content; no
         // pages there, and no load under way, means this catalogue has not loaded yet.
-        int gameOrderNum = view[viewCount].transform.GetChild(1).GetChild(0).gameObject.transform.childCount;
+        int gameOrderNum = view[viewIndex].transform.GetChild(1).GetChild(0).gameObject.transform.childCount;
         Debug.Log("game order num " + gameOrderNum);
-        if (gameOrderNum <= 0 && !loading[viewCount])
+        if (gameOrderNum <= 0 && !loading[viewIndex])
         {
-            StartCoroutine(DownCSVWithData(csvPath, (GameType)viewCount));
+            StartCoroutine(DownCSVWithData(csvPath, (GameType)viewIndex));
         }
 
     }

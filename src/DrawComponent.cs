@@ -357,17 +357,17 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 		// pixels, clamped to 1..10.
 		if(this.twoPoints && Vector2.Distance(eventData.position,this.lastPos) > this.distance) {
 
-			Vector2 lastPos = eventData.position;
-			float dis = Vector2.Distance(this.lastPos,lastPos);
+			Vector2 newPos = eventData.position;
+			float dis = Vector2.Distance(this.lastPos,newPos);
 			this.CheckPoint(eventData.position);
 			int segments = (int)(dis/this.radius);
 			segments = segments < 1 ? 1 : segments;
 			segments = segments >= 10 ? 10 : segments;
-			Vector2[] toPoints = this.Beizier(this.penultPos,this.lastPos,lastPos,segments);
+			Vector2[] toPoints = this.Beizier(this.penultPos,this.lastPos,newPos,segments);
 			foreach(var toPoint in toPoints) {
 				this.CheckPoint(toPoint);
 			}
-			this.lastPos = lastPos;
+			this.lastPos = newPos;
 			// With one segment the result is just [mid, end], so penultPos is kept as it was.
 			if(toPoints.Length > 2) {
 				this.penultPos = toPoints[toPoints.Length - 2];

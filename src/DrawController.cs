@@ -104,13 +104,13 @@ public class DrawController : MonoBehaviour
     /// <param name="obj"></param>
     public void ShowDraw(GameObject obj)
     {
-        GameObject pos = Instantiate(obj);
-        pos.name = obj.name;
-        pos.transform.SetParent(transform);
+        GameObject copy = Instantiate(obj);
+        copy.name = obj.name;
+        copy.transform.SetParent(transform);
         // The copy is placed at the fixed local offset (-50, -80) inside the drawing screen.
-        pos.transform.position = transform.TransformPoint(new Vector3(-50, -80));
+        copy.transform.position = transform.TransformPoint(new Vector3(-50, -80));
         //获取图片显示对象
-        Transform childTrans = pos.transform.GetChild(1);
+        Transform childTrans = copy.transform.GetChild(1);
         RectTransform childRect;
         if (!childTrans.GetComponent<Image>())
         {
@@ -130,7 +130,7 @@ public class DrawController : MonoBehaviour
         float scale = System.Math.Min(xScale, yScale);
         Debug.Log("width: " + childRect.sizeDelta.x + " - height: " + childRect.sizeDelta.y);
         Debug.Log("X: " + xScale + " - Y: " + yScale + " - scale: " + scale);
-        pos.transform.localScale = new Vector3(scale, scale, 1);
+        copy.transform.localScale = new Vector3(scale, scale, 1);
 
 
         //设置亮光大小
@@ -140,7 +140,7 @@ public class DrawController : MonoBehaviour
         shape.scale = new Vector3(childRect.sizeDelta.x * scale / 100, childRect.sizeDelta.y * scale / 100, 1);
 
         //改变指纹为可绘制状态
-        fingerPrint = pos.GetComponent<FingerPrint>();
+        fingerPrint = copy.GetComponent<FingerPrint>();
         fingerPrint.SetState(FingerPrint.PrintState.Building);
 
         gameObject.SetActive(true);

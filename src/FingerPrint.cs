@@ -124,17 +124,17 @@ public class FingerPrint : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
             colorObject.SetActive(false);
         }
         fingerArray = new List<GameObject>();
-        Transform father = transform.GetChild(1);
+        Transform fingers = transform.GetChild(1);
         Transform quans = transform.GetChild(2);
         quans.gameObject.SetActive(true);
         // Each finger under child 1 pairs with the circle at the same index under child 2, so
         // child 2 needs at least as many children. With no fingers, child 1 is itself the single
         // finger and child 2 carries the QuanComponent.
-        if(father.childCount > 0)
+        if(fingers.childCount > 0)
         {
-            for (int i = 0; i < father.childCount; i++)
+            for (int i = 0; i < fingers.childCount; i++)
             {
-                GameObject finger = father.GetChild(i).gameObject;
+                GameObject finger = fingers.GetChild(i).gameObject;
                 finger.SetActive(false);
                 fingerArray.Add(finger);
 
@@ -145,12 +145,12 @@ public class FingerPrint : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
         }
         else
         {
-            father.gameObject.SetActive(false);
-            fingerArray.Add(father.gameObject);
+            fingers.gameObject.SetActive(false);
+            fingerArray.Add(fingers.gameObject);
 
             QuanComponent com = quans.GetComponent<QuanComponent>();
             com.callback = OnSetFingerPrint;
-            com.finger = father.gameObject;
+            com.finger = fingers.gameObject;
         }
     }
     /// <summary>
@@ -276,13 +276,13 @@ public class FingerPrint : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        bool isTeached = Global.GetInstance().CanTouch();
+        bool canTouch = Global.GetInstance().CanTouch();
         // Until the tutorial is finished, only the first sibling accepts touches.
         if (!Global.GetInstance().GetUIController().IsTeached())
         {
-            isTeached = isTeached && transform.GetSiblingIndex() == 0;
+            canTouch = canTouch && transform.GetSiblingIndex() == 0;
         }
-        if (isTeached)
+        if (canTouch)
         {
             switch (printState)
             {
@@ -295,12 +295,12 @@ public class FingerPrint : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoint
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        bool isTeached = Global.GetInstance().CanTouch();
+        bool canTouch = Global.GetInstance().CanTouch();
         if (!Global.GetInstance().GetUIController().IsTeached())
         {
-            isTeached = isTeached && transform.GetSiblingIndex() == 0;
+            canTouch = canTouch && transform.GetSiblingIndex() == 0;
         }
-        if (isTeached)
+        if (canTouch)
         {
             if (printState == PrintState.WaitBuild)
             {

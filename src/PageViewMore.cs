@@ -203,15 +203,15 @@ public class PageViewMore : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         }
     }
     /// <summary>
-    /// count is a page index; the matching indicator gets the selected sprite and full white text,
-    /// the others 45% alpha.
+    /// The indicator at the page index gets the selected sprite and full white text, the others 45%
+    /// alpha.
     /// </summary>
-    void SetIndicator(int count)
+    void SetIndicator(int index)
     {
         for (int i = 0; i < indicatorList.Count; i++)
         {
             Transform _transform = indicatorList[i];
-            if (i == count)
+            if (i == index)
             {
                 _transform.GetComponent<Image>().sprite = indicatorSelectSprite;
                 _transform.transform.GetChild(0).GetComponent<Text>().color = Color.white;

@@ -101,18 +101,18 @@ public class QuanComponent : MonoBehaviour
     /// </summary>
     private void SetFingerPivot()
     {
-        RectTransform father = gameObject.GetComponent<RectTransform>();
-        RectTransform finger1 = finger.GetComponent<RectTransform>();
-        float width = finger1.sizeDelta.x;
-        float height = finger1.sizeDelta.y;
+        RectTransform quanRect = gameObject.GetComponent<RectTransform>();
+        RectTransform fingerRect = finger.GetComponent<RectTransform>();
+        float width = fingerRect.sizeDelta.x;
+        float height = fingerRect.sizeDelta.y;
         float x = -width * 0.5f;
         float y = -height * 0.5f;
-        float addLeft = father.anchoredPosition.x - x;  //当前显示最左边
-        float addTop = father.anchoredPosition.y - y;  //顶端
+        float addLeft = quanRect.anchoredPosition.x - x;  //当前显示最左边
+        float addTop = quanRect.anchoredPosition.y - y;  //顶端
         float pivotX = addLeft / width;    //由于实际显示区域相对于完整的自身大小的中心点偏移多少
         float pivotY = addTop / height;    //同上
-        finger1.pivot = new Vector2(pivotX, pivotY);
-        finger1.anchoredPosition = father.anchoredPosition;
+        fingerRect.pivot = new Vector2(pivotX, pivotY);
+        fingerRect.anchoredPosition = quanRect.anchoredPosition;
     }
     private void OnDestroy()
     {
