@@ -340,7 +340,7 @@ public class ActionComponent : MonoBehaviour
         {
             if (transform.localScale.x > 1)
             {
-                targetScale = new Vector3(1f, 1f, 1);
+                targetScale = Vector3.one;
             }
             else
             {
@@ -380,7 +380,6 @@ public class ActionComponent : MonoBehaviour
             else
             {
                 targetPosition = defaultPosition;
-                transform.localScale = new Vector3(-1, 1, 1);
                 transform.localScale = new Vector3(-1, 1, 1);
                 if (actionTimes > 2)
                 {
