@@ -207,7 +207,7 @@ public class AndroidMoreGame : MonoBehaviour
 
         // Child 1 of the view is taken as its viewport and its first child as the content; no
         // pages there, and no load under way, means this catalogue has not loaded yet.
-        int gameOrderNum = view[viewIndex].transform.GetChild(1).GetChild(0).gameObject.transform.childCount;
+        int gameOrderNum = view[viewIndex].transform.GetChild(1).GetChild(0).childCount;
         Debug.Log("game order num " + gameOrderNum);
         if (gameOrderNum <= 0 && !loading[viewIndex])
         {

@@ -78,7 +78,7 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 					}
 				}
 			} else {
-				lineRootObject.gameObject.SetActive(false);
+				lineRootObject.SetActive(false);
 				lineArray.Add(lineRootObject);
 			}
 		}
@@ -421,7 +421,7 @@ public class DrawComponent : MonoBehaviour,IDragHandler,IPointerDownHandler,IPoi
 		// The local position is treated as pixels with the origin at the image centre, so a
 		// RectTransform scale of 1 is assumed. Example: for a 512 px image, local x 0 maps to
 		// pixel 256.
-		Vector2 pixelPos = drawImage.gameObject.transform.InverseTransformPoint(worldPos);
+		Vector2 pixelPos = drawImage.transform.InverseTransformPoint(worldPos);
 		if(pixelPos.x > -mWidth/2 && pixelPos.x < mWidth/2 && pixelPos.y > -mHeight/2 && pixelPos.y < mHeight/2) {
 			for(int i=(int)pixelPos.x-brushSize;i<(int)pixelPos.x+brushSize;i++) {
 				for(int j=(int)pixelPos.y-brushSize;j<(int)pixelPos.y+brushSize;j++) {

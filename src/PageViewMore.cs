@@ -214,12 +214,12 @@ public class PageViewMore : MonoBehaviour, IBeginDragHandler, IEndDragHandler
             if (i == index)
             {
                 _transform.GetComponent<Image>().sprite = indicatorSelectSprite;
-                _transform.transform.GetChild(0).GetComponent<Text>().color = Color.white;
+                _transform.GetChild(0).GetComponent<Text>().color = Color.white;
             }
             else
             {
                 _transform.GetComponent<Image>().sprite = indicatorNormalSprite;
-                _transform.transform.GetChild(0).GetComponent<Text>().color = new Color(1, 1, 1, 0.45f);
+                _transform.GetChild(0).GetComponent<Text>().color = new Color(1, 1, 1, 0.45f);
             }
         }
     }
